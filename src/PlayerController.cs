@@ -1,0 +1,180 @@
+using DG.Tweening;
+using System.Collections;
+using UnityEngine;
+
+public class PlayerController : Singleton<PlayerController>
+{
+    [SerializeField] private GameObject Player;
+    [SerializeField] private GameObject ParticleLose;
+    [SerializeField] private GameObject RunEffect;
+
+    Animator anim;
+    Sequence mySequence;
+
+    private bool m_ISInputActive = true;
+
+    private void Start()
+    {
+        anim = GetComponentInChildren<Animator>();
+    }
+
+    private void Update()
+    {
+              if (GameController.Instance.CurrentGameState == GameController.GameState.GameEnd)
+        {
+        }
+    }
+
+    private void OnEnable()
+    {
+        // Matched by the unsubscribe in OnDisable.
+        InputController.Instance.Action_Move += MovePlayer;
+    }
+
+    private void OnDisable()
+    {
+        InputController.Instance.Action_Move -= MovePlayer;
+    }
+
+    private void MovePlayer(Vector3 _direction, Vector3 _rotate)
+    {
+        // Only one move runs at a time. RunPlayer reopens input at once when there was no step,
+        // otherwise when the move tween completes.
+        if (m_ISInputActive)
+        {
+            m_ISInputActive = false;
+               StartCoroutine(CalculateMovePosition(_direction, _rotate));
+        }
+    }
+
+    private IEnumerator CalculateMovePosition(Vector3 _direction, Vector3 _rotate)
+    {
+        bool isNull = false;
+        bool isCanRun = false;
+        Vector3 movePosition = transform.position;
+        float time = 0;
+        Player.transform.DORotate(_rotate, 0);
+        int countRotate = 0;
+
+        // Walks one unit per step while a 1-unit ray from the candidate position hits something,
+        // and stops at the first miss. Three hits give a 3-unit move over 0.15 s and three
+        // quarter-turns.
+        while (isNull == false)
+        {
+            Vector3 rayDirection = this.transform.TransformDirection(_direction);
+            if (Physics.Raycast(movePosition, rayDirection, 1f))
+            {
+                movePosition += _direction;
+                time += 0.05f;
+                countRotate += 1;
+                isCanRun = true;
+            }
+            else
+            {
+                isNull = true;
+            }
+        }
+        RotatePlayer(countRotate);
+        RunPlayer(isCanRun, movePosition, time);
+        yield return null;
+    }
+
+    private void RunPlayer(bool _is, Vector3 _move, float _time)
+    {
+        if (_is)
+        {
+            this.transform.DOMove(_move, _time).SetEase(Ease.Linear).OnComplete(() =>
+           {
+               m_ISInputActive = true;
+               StartCoroutine(CheckGameState());
+           });
+        }
+        else
+        {
+            m_ISInputActive = true;
+        }
+    }
+
+    public void RestartPlayer()
+    {
+        ChecPlayerState();
+    }
+
+    private IEnumerator CheckGameState()
+    {
+        // Waits 0.1 s after the move ends before checking for a loss.
+        yield return new WaitForSeconds(0.1f);
+        if (GameController.Instance.CurrentGameState == GameController.GameState.GameIsGoing)
+        {
+            // The player loses only when all four rays miss, meaning nothing lies within one unit
+            // on any side.
+            if (CheckDirection(Vector3.back) &&
+                CheckDirection(Vector3.forward) &&
+                CheckDirection(Vector3.left) &&
+                CheckDirection(Vector3.right))
+            {
+                ChecPlayerState();
+            }
+        }
+    }
+
+    private void ChecPlayerState()
+    {
+        GameController.Instance.CurrentGameState = GameController.GameState.GameEnd;
+        GameObject PartickLose = Instantiate(ParticleLose, new Vector3(transform.position.x, transform.position.y + 1, transform.position.z), Quaternion.identity);
+        MusicScript.Instance.GameOverMusic();
+        mySequence = DOTween.Sequence();
+        mySequence.Append(PartickLose.GetComponent<StartPortal>().Box.GetComponent<Renderer>().material.DOFade(1f, 0.1f));
+        mySequence.Append(PartickLose.GetComponent<StartPortal>().Box.GetComponent<Renderer>().material.DOFade(0f, 1).OnComplete(()=> {
+            Destroy(PartickLose, 4);
+        }));
+        // Drops 1.6 units in 0.7 s, shrinking and spinning over the same time. On landing it
+        // starts the rewind, removes the model, and removes this component 0.1 s later.
+        this.transform.DOJump(new Vector3(transform.position.x, transform.position.y - 1.6f, transform.position.z), 1f, 1, 0.7f).OnComplete(() =>
+        {
+            GetComponent<ReturnTime>().StartCur();
+            Destroy(PartickLose, 5f);
+            Destroy(Player);
+            Destroy(this, 0.1f);
+        });
+        this.transform.DOScale(new Vector3(0.3f, 0.3f, 0.3f), 0.7f);
+        this.transform.DORotate(new Vector3(0f, -720f, 0f), 0.7f, RotateMode.FastBeyond360);
+
+        GetComponent<Rigidbody>().useGravity = true;
+        GameController.Instance.CurrentGameState = GameController.GameState.GameEnd;
+        Debug.Log("LOSE");
+    }
+
+    private void RotatePlayer(int _count)
+    {
+        Sequence mySequence = DOTween.Sequence();
+        // Each step adds 90° on the local X axis and lasts 0.08 s, so four steps make one full
+        // roll in 0.32 s.
+        mySequence.Join(Player.transform.DORotate(new Vector3(90 * _count, 0, 0), 0.08f * _count, RotateMode.LocalAxisAdd)).SetEase(Ease.Linear);
+    }
+
+    /// <summary>
+    /// Returns true when nothing is within one unit in that direction.
+    /// </summary>
+    private bool CheckDirection(Vector3 _direction)
+    {
+        Vector3 rayDirection = this.transform.TransformDirection(_direction);
+        if (Physics.Raycast(transform.position, rayDirection, 1f))
+        {
+            return false;
+        }
+        else
+        {
+            return true;
+        }
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        // The trail uses the touched tile's x and z at a fixed height of 0.55.
+        GameObject RunEffectSpawn = Instantiate(RunEffect, new Vector3(other.transform.position.x, 0.55f, other.transform.position.z), Quaternion.identity);
+        Sequence runSequence = DOTween.Sequence();
+        runSequence.Append(RunEffectSpawn.GetComponent<Renderer>().material.DOFade(1f, 0.1f)); 
+        runSequence.Append(RunEffectSpawn.GetComponent<Renderer>().material.DOFade(0f, 0.3f).OnComplete(()=> { Destroy(RunEffectSpawn); }));
+    }
+}
