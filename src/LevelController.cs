@@ -38,6 +38,7 @@ public class LevelController : Singleton<LevelController>
     {
         Destroy(StartLevel);
         Destroy(NextLevel);
+        Destroy(NextNextLevel);
 
         currentLevel = PlayerPrefs.GetInt("CurrentLevel", 0); //ставим текущий уровень, будет рестарт с этого варианта
         // Wraps the saved index into 1..Count, e.g. Count 5 and saved 7 give 7 - (6/5)*5 = 2;

@@ -104,7 +104,7 @@ public class PlayerController : Singleton<PlayerController>
     {
         // Waits 0.1 s after the move ends before checking for a loss.
         yield return new WaitForSeconds(0.1f);
-        if (GameController.Instance.CurrentGameState == GameController.GameState.GameIsGoing)
+        if (GameController.Instance.CurrentGameState == GameController.GameState.Play)
         {
             // The player loses only when all four rays miss, meaning nothing lies within one unit
             // on any side.
