@@ -10,7 +10,7 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public enum Ease { Linear }
     public enum LoopType { Restart, Yoyo }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast, FastBeyond360, LocalAxisAdd }
 
     public class Tween
     {

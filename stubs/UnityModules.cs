@@ -184,7 +184,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { E, R, UpArrow, DownArrow, LeftArrow, RightArrow }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
@@ -326,7 +326,7 @@ namespace UnityEngine
     public class CanvasGroup : Component { public float alpha = 1; }
 
     [Flags]
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum DepthTextureMode { None = 0, Depth = 1, MotionVectors = 4 }
 
     public class Camera : Behaviour
     {
