@@ -38,7 +38,7 @@ public class InputController : Singleton<InputController>
             {
                 EndTouchPosition = new Vector2(t.position.x, t.position.y);
 
-                if (Math.Abs(EndTouchPosition.y) > 5f || Math.Abs(EndTouchPosition.x) > 5f)
+                if (Math.Abs(EndTouchPosition.y - StartTouchPosition.y) > 5f || Math.Abs(EndTouchPosition.x - StartTouchPosition.x) > 5f)
                 {
                     // Start y minus end y makes an upward swipe a negative angle, e.g. start
                     // (0,0), end (10,10) gives -45, an up swipe; end (10,-10) gives 45, a right

@@ -79,6 +79,7 @@ public class LevelController : Singleton<LevelController>
     public void LevelAnim()
     {
         GameOverLevel = StartLevel;
+        GameObject _GameOverLevel = GameOverLevel; // the callback keeps its own level; a later call reassigns the field
         // The default of 1 only matters when no level is saved; both callers save before this.
         currentLevel = PlayerPrefs.GetInt("CurrentLevel", 1);
         currentLevel = currentLevel - ((currentLevel - 1) / m_LevelPrefabsList.Count) * m_LevelPrefabsList.Count;
@@ -86,7 +87,7 @@ public class LevelController : Singleton<LevelController>
         // when its tween ends.
         GameOverLevel.transform.DOMove(new Vector3(10, 0, -12), 1f).OnComplete(() =>
         {
-            Destroy(GameOverLevel);
+            Destroy(_GameOverLevel);
         });
         NextLevel.transform.DOMove(new Vector3(0, 0, 0), 1f).OnComplete(() =>
         {

@@ -120,8 +120,8 @@ public class GameTests
         Do("wait 1.5");
         var moves = new List<Vector3>();
         InputController.Instance.Action_Move += (direction, rotation) => moves.Add(direction);
-        Do("swipe 100 300 300 100", "swipe 100 100 300 100", "swipe 300 100 100 300", "swipe 100 300 100 100",
-            "swipe 300 300 100 100", "swipe 100 100 300 300");
+        Do("swipe 300 300 302 301", "swipe 100 300 300 100", "swipe 100 100 300 100", "swipe 300 100 100 300",
+            "swipe 100 300 100 100", "swipe 300 300 100 100", "swipe 100 100 300 300");
         Assert.Equal(new[] { Vector3.right, Vector3.left, Vector3.back, Vector3.forward }, moves);
     }
 
@@ -174,13 +174,9 @@ public class GameTests
         Assert.StartsWith("win", r.Audio.clip.name);
         Assert.True(Tile(1, 1).enabled);
         Assert.False(Tile(1, 0).enabled);
-        float burst = 0;
         for (int i = 0; i < 85; i++)
-        {
             Engine.Frame();
-            burst = Math.Max(burst, r.Background.material.GetTextureOffset("_MainTex").x);
-        }
-        Assert.InRange(burst, 2.34f, 2.36f);
+        Assert.InRange(r.Background.material.GetTextureOffset("_MainTex").x - Time.time / 10, 2.34f, 2.36f);
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevel"));
         Assert.False(old);
         Assert.Same(next, Level("StartLevel"));
