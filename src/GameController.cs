@@ -22,7 +22,7 @@ public class GameController : Singleton<GameController>
     /// </summary>
     private void LevelComplete()
     {
-        PlayerPrefs.SetInt("CurrentLevel", PlayerPrefs.GetInt("CurrentLevel", 0) + 1);
+        PlayerPrefs.SetInt(Constants.PlayerPref_CurrentLevel, PlayerPrefs.GetInt(Constants.PlayerPref_CurrentLevel, 0) + 1);
         LevelController.Instance.LevelAnim();
     }
 }

@@ -29,7 +29,7 @@ public class LevelController : Singleton<LevelController>
     {
         if (Input.GetKeyDown(KeyCode.R))
         {
-            PlayerPrefs.SetInt("CurrentLevel", PlayerPrefs.GetInt("CurrentLevel", 0) + 1);
+            PlayerPrefs.SetInt(Constants.PlayerPref_CurrentLevel, PlayerPrefs.GetInt(Constants.PlayerPref_CurrentLevel, 0) + 1);
             LevelAnim();
         }
     }
@@ -40,7 +40,7 @@ public class LevelController : Singleton<LevelController>
         Destroy(NextLevel);
         Destroy(NextNextLevel);
 
-        currentLevel = PlayerPrefs.GetInt("CurrentLevel", 0); //ставим текущий уровень, будет рестарт с этого варианта
+        currentLevel = PlayerPrefs.GetInt(Constants.PlayerPref_CurrentLevel, 0); //ставим текущий уровень, будет рестарт с этого варианта
         // Wraps the saved index into 1..Count, e.g. Count 5 and saved 7 give 7 - (6/5)*5 = 2;
         // saved 0 stays 0 because -1/5 is 0 in integer division.
         currentLevel = currentLevel - ((currentLevel - 1) / m_LevelPrefabsList.Count) * m_LevelPrefabsList.Count;
@@ -81,7 +81,7 @@ public class LevelController : Singleton<LevelController>
         GameOverLevel = StartLevel;
         GameObject _GameOverLevel = GameOverLevel; // the callback keeps its own level; a later call reassigns the field
         // The default of 1 only matters when no level is saved; both callers save before this.
-        currentLevel = PlayerPrefs.GetInt("CurrentLevel", 1);
+        currentLevel = PlayerPrefs.GetInt(Constants.PlayerPref_CurrentLevel, 1);
         currentLevel = currentLevel - ((currentLevel - 1) / m_LevelPrefabsList.Count) * m_LevelPrefabsList.Count;
         // All slides take 1 second; the finished level moves off to (10,0,-12) and is destroyed
         // when its tween ends.
