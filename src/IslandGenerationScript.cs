@@ -9,7 +9,7 @@ public class IslandGenerationScript : MonoBehaviour
     [SerializeField]  private int m_LevelLenght = 7;
     [SerializeField] private int m_MaxStepHeight = 3;
     [SerializeField] private int m_MinStepHeight = 1;
-    private int m_CenterHenght;
+    private int m_CenterHeight;
 
     private float m_DelayToSpawn = 5f;
 
@@ -17,7 +17,7 @@ public class IslandGenerationScript : MonoBehaviour
     {
         // The integer Range excludes its max, hence +1; with 7, 1 and 3 this gives 3 + 1 + (1..3)
         // = 5..7.
-        m_CenterHenght = m_LevelLenght / 2 + 1 + UnityEngine.Random.Range(m_MinStepHeight, m_MaxStepHeight + 1);
+        m_CenterHeight = m_LevelLenght / 2 + 1 + UnityEngine.Random.Range(m_MinStepHeight, m_MaxStepHeight + 1);
         PyramidGenerateIsland();
     }
 
@@ -27,13 +27,13 @@ public class IslandGenerationScript : MonoBehaviour
         {
             // Columns get shorter away from the center, e.g. local (1.5, 0, -0.5) gives 3; the
             // cast truncates 2.5 to 2.
-            GenerateCollumn((int)Mathf.Max(Mathf.Abs(item.localPosition.x) * 2, Mathf.Abs(item.localPosition.z) * 2),item);
+            GenerateColumn((int)Mathf.Max(Mathf.Abs(item.localPosition.x) * 2, Mathf.Abs(item.localPosition.z) * 2),item);
         }
     }
 
-    private void GenerateCollumn(int _height, Transform _container)
+    private void GenerateColumn(int _height, Transform _container)
     {
-        float _startHight = 1.05f;
+        float _startHeight = 1.05f;
         Transform _lastBlock = null;
         // Range(-1, 2) yields -1, 0 or 1, e.g. length 7 and height 3 give 3 to 5 blocks; at least
         // one block is always placed.
@@ -43,9 +43,9 @@ public class IslandGenerationScript : MonoBehaviour
         {
             GameObject _block = Instantiate(m_BlockPrefab, _container);
             // Blocks stack downward under the container at 1.05 spacing: -1.05, -2.1, and so on.
-            _block.transform.localPosition = new Vector3(0, -_startHight ,0);
+            _block.transform.localPosition = new Vector3(0, -_startHeight ,0);
             _lastBlock = _block.transform;
-            _startHight += 1.05f;
+            _startHeight += 1.05f;
         }
         // Values 75..99 of 0..99 give a 25% chance of a floating block under the lowest block.
         int _needLevel = UnityEngine.Random.Range(0,100);
@@ -65,11 +65,11 @@ public class IslandGenerationScript : MonoBehaviour
         m_DelayToSpawn -= Time.deltaTime;
         if (m_DelayToSpawn <= 0)
         {
-            GenerateFoolBlock();
+            GenerateFallingBlock();
             m_DelayToSpawn = UnityEngine.Random.Range(0.7f, 1f);
         }
     }
-    private void GenerateFoolBlock()
+    private void GenerateFallingBlock()
     {
         // Needs at least one entry in m_GroundBlocks.
         Vector3 _position = m_GroundBlocks[UnityEngine.Random.Range(0, m_GroundBlocks.Count)].transform.position;

@@ -11,7 +11,7 @@ public class PlayerController : Singleton<PlayerController>
     Animator anim;
     Sequence mySequence;
 
-    private bool m_ISInputActive = true;
+    private bool m_IsInputActive = true;
 
     private void Start()
     {
@@ -40,9 +40,9 @@ public class PlayerController : Singleton<PlayerController>
     {
         // Only one move runs at a time. RunPlayer reopens input at once when there was no step,
         // otherwise when the move tween completes.
-        if (m_ISInputActive)
+        if (m_IsInputActive)
         {
-            m_ISInputActive = false;
+            m_IsInputActive = false;
                StartCoroutine(CalculateMovePosition(_direction, _rotate));
         }
     }
@@ -85,19 +85,19 @@ public class PlayerController : Singleton<PlayerController>
         {
             this.transform.DOMove(_move, _time).SetEase(Ease.Linear).OnComplete(() =>
            {
-               m_ISInputActive = true;
+               m_IsInputActive = true;
                StartCoroutine(CheckGameState());
            });
         }
         else
         {
-            m_ISInputActive = true;
+            m_IsInputActive = true;
         }
     }
 
     public void RestartPlayer()
     {
-        ChecPlayerState();
+        LosePlayer();
     }
 
     private IEnumerator CheckGameState()
@@ -113,27 +113,27 @@ public class PlayerController : Singleton<PlayerController>
                 CheckDirection(Vector3.left) &&
                 CheckDirection(Vector3.right))
             {
-                ChecPlayerState();
+                LosePlayer();
             }
         }
     }
 
-    private void ChecPlayerState()
+    private void LosePlayer()
     {
         GameController.Instance.CurrentGameState = GameController.GameState.GameEnd;
-        GameObject PartickLose = Instantiate(ParticleLose, new Vector3(transform.position.x, transform.position.y + 1, transform.position.z), Quaternion.identity);
+        GameObject ParticleLoseSpawn = Instantiate(ParticleLose, new Vector3(transform.position.x, transform.position.y + 1, transform.position.z), Quaternion.identity);
         MusicScript.Instance.GameOverMusic();
         mySequence = DOTween.Sequence();
-        mySequence.Append(PartickLose.GetComponent<StartPortal>().Box.GetComponent<Renderer>().material.DOFade(1f, 0.1f));
-        mySequence.Append(PartickLose.GetComponent<StartPortal>().Box.GetComponent<Renderer>().material.DOFade(0f, 1).OnComplete(()=> {
-            Destroy(PartickLose, 4);
+        mySequence.Append(ParticleLoseSpawn.GetComponent<StartPortal>().Box.GetComponent<Renderer>().material.DOFade(1f, 0.1f));
+        mySequence.Append(ParticleLoseSpawn.GetComponent<StartPortal>().Box.GetComponent<Renderer>().material.DOFade(0f, 1).OnComplete(()=> {
+            Destroy(ParticleLoseSpawn, 4);
         }));
         // Drops 1.6 units in 0.7 s, shrinking and spinning over the same time. On landing it
         // starts the rewind, removes the model, and removes this component 0.1 s later.
         this.transform.DOJump(new Vector3(transform.position.x, transform.position.y - 1.6f, transform.position.z), 1f, 1, 0.7f).OnComplete(() =>
         {
             GetComponent<ReturnTime>().StartCur();
-            Destroy(PartickLose, 5f);
+            Destroy(ParticleLoseSpawn, 5f);
             Destroy(Player);
             Destroy(this, 0.1f);
         });

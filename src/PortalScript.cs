@@ -31,7 +31,7 @@ public class PortalScript : MonoBehaviour {
                 Destroy(player.gameObject);
                 Singleton<GameController>.Instance.SetLevelComplete();
 
-                StartCoroutine(Singleton<SpawnBackGround>.Instance.MoveBackGroud());
+                StartCoroutine(Singleton<SpawnBackGround>.Instance.MoveBackGround());
             });
         }
 

@@ -19,7 +19,7 @@ public class SpawnBackGround : Singleton<SpawnBackGround> {
         // Time.time / 10 gives 0.1 of the texture per second.
         tests.material.SetTextureOffset("_MainTex", new Vector2(Time.time / 10 + offset, 0));
     }
-    public IEnumerator MoveBackGroud() {
+    public IEnumerator MoveBackGround() {
         // 47 frames of 0.05 add 2.35 to offset.
         for (int i = 0; i < 47; i++) {
             offset += 0.05f;
