@@ -27,8 +27,8 @@ public class CubeScript : MonoBehaviour
     {
         if (m_IsPortalGround)
             return;
-        PlayerController collision = other.GetComponent<PlayerController>();
-        if (collision != null)
+        PlayerController player = other.GetComponent<PlayerController>();
+        if (player != null)
         {
             m_BoxCollider.enabled = false;
             // The tile may have no Rigidbody; then it only loses its collider.

@@ -31,13 +31,13 @@ public class IslandGenerationScript : MonoBehaviour
         }
     }
 
-    private void GenerateColumn(int _height, Transform _container)
+    private void GenerateColumn(int _distanceFromCenter, Transform _container)
     {
         float _startHeight = 1.05f;
         Transform _lastBlock = null;
-        // Range(-1, 2) yields -1, 0 or 1, e.g. length 7 and height 3 give 3 to 5 blocks; at least
+        // Range(-1, 2) yields -1, 0 or 1, e.g. length 7 and distance 3 give 3 to 5 blocks; at least
         // one block is always placed.
-        int _columnHeight = m_LevelLenght + UnityEngine.Random.Range(-1, 2) - _height;
+        int _columnHeight = m_LevelLenght + UnityEngine.Random.Range(-1, 2) - _distanceFromCenter;
         _columnHeight = _columnHeight <= 0 ? 1 : _columnHeight;
         for (int i = 0; i < _columnHeight; i++)
         {
@@ -48,8 +48,8 @@ public class IslandGenerationScript : MonoBehaviour
             _startHeight += 1.05f;
         }
         // Values 75..99 of 0..99 give a 25% chance of a floating block under the lowest block.
-        int _needLevel = UnityEngine.Random.Range(0,100);
-        if(_needLevel >= 75)
+        int _levitationRoll = UnityEngine.Random.Range(0,100);
+        if(_levitationRoll >= 75)
         {
             GenerateLevitationBlock(_lastBlock);
         }

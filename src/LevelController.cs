@@ -56,9 +56,9 @@ public class LevelController : Singleton<LevelController>
                                                 Vector3.zero,
                                                 new Quaternion(0, 180, 0, 0));
         // With Count 5: current 5 gives 1, 4 gives 0, 2 gives 3.
-        int _NextLevel = currentLevel == m_LevelPrefabsList.Count ? 1 : currentLevel + 1 >= m_LevelPrefabsList.Count ? 0 : currentLevel + 1 >= m_LevelPrefabsList.Count ? 0 : currentLevel + 1; //на тот случай, если был следующий уровень не за уже пройденым
+        int _NextLevelIndex = currentLevel == m_LevelPrefabsList.Count ? 1 : currentLevel + 1 >= m_LevelPrefabsList.Count ? 0 : currentLevel + 1 >= m_LevelPrefabsList.Count ? 0 : currentLevel + 1; //на тот случай, если был следующий уровень не за уже пройденым
         NextLevel = Instantiate(
-                        m_LevelPrefabsList[_NextLevel],
+                        m_LevelPrefabsList[_NextLevelIndex],
                         new Vector3(-12, 0, 14),
                         new Quaternion(0, 180, 0, 0));
 

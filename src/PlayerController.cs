@@ -79,9 +79,9 @@ public class PlayerController : Singleton<PlayerController>
         yield return null;
     }
 
-    private void RunPlayer(bool _is, Vector3 _move, float _time)
+    private void RunPlayer(bool _isCanRun, Vector3 _move, float _time)
     {
-        if (_is)
+        if (_isCanRun)
         {
             this.transform.DOMove(_move, _time).SetEase(Ease.Linear).OnComplete(() =>
            {

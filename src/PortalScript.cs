@@ -11,7 +11,6 @@ public class PortalScript : MonoBehaviour {
     /// </summary>
     private void OnTriggerEnter(Collider other) {
         PlayerController player = other.GetComponent<PlayerController>();
-        Animator anim = other.GetComponentInChildren<Animator>();
 
         if (player!=null) {
           
