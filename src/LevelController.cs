@@ -73,7 +73,7 @@ public class LevelController : Singleton<LevelController>
     public IEnumerator ActivePlayer()
     {
         yield return new WaitForSeconds(0.3f);
-        StartLevel.GetComponent<LevelScript>().DestroyPlayer(); //запускаем игрока через время
+        StartLevel.GetComponent<LevelScript>().RespawnPlayer(); //запускаем игрока через время
     }
 
     public void LevelAnim()

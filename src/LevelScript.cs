@@ -27,7 +27,7 @@ public class LevelScript : MonoBehaviour {
     /// Removes the previous player instance, if any, before spawning a new one, so restarting never
     /// leaves two players.
     /// </summary>
-    public void DestroyPlayer() {
+    public void RespawnPlayer() {
         if (PlayerDestroy!=null) {
             Destroy(PlayerDestroy.gameObject);
         }

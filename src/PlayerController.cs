@@ -132,7 +132,7 @@ public class PlayerController : Singleton<PlayerController>
         // starts the rewind, removes the model, and removes this component 0.1 s later.
         this.transform.DOJump(new Vector3(transform.position.x, transform.position.y - 1.6f, transform.position.z), 1f, 1, 0.7f).OnComplete(() =>
         {
-            GetComponent<ReturnTime>().StartCur();
+            GetComponent<ReturnTime>().StartReturnLevel();
             Destroy(ParticleLoseSpawn, 5f);
             Destroy(Player);
             Destroy(this, 0.1f);

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class ReturnTime : MonoBehaviour
 {
-    public void StartCur()
+    public void StartReturnLevel()
     {
         StartCoroutine(ReturnLevel());
     }
